@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using FlyClock;
 using System.Windows.Forms;
 namespace FC
 {

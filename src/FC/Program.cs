@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using FlyClock;
 
 namespace FC
 {

@@ -115,7 +115,7 @@ namespace FC
                 }
                 // The new value is formatted with its ToString, so for a Color or Font the log
                 // shows that type's text form.
-                LogHelper.LogInfo(string.Format("【Exception】【SetSetting】【{0}：{1}】{2}:\r\n{3}", propertyName, value, ex.Message, sb.ToString()), true, true);
+                LogHelper.LogInfo(string.Format("【Exception】【SetSetting】【{0}：{1}】{2}:\r\n{3}", propertyName, value, ex.Message, sb.ToString()), true);
                 MessageBox.Show(infoStr.error_ConfigError);
                 // The process ends with exit code 0 even on this error path, and no caller ever
                 // sees the exception.

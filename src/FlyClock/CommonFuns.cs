@@ -1,7 +1,9 @@
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Management;
 using System.Net;
@@ -14,7 +16,7 @@ using FlyClock;
 
 namespace FlyClock
 {
-    public class CommonTool
+    public class CommonFuns
     {
         public static void run(object obj)
         {
@@ -73,7 +75,7 @@ namespace FlyClock
         public static String getFCAvailableURL()
         {
 
-            return "https://www.vendor.example";
+            return FC.Properties.Settings.Default.FCAvailableURL;
         }
         public static DateTime GetBeijingTime()
         {
@@ -412,5 +414,75 @@ namespace FlyClock
         }
 
 
+        public static String getLogFile()
+        {
+            String logFile = FC.Properties.Settings.Default.logFilePath;
+            if (String.IsNullOrEmpty(logFile))
+            {
+                // 还没有日志文件：新建一个，并把路径记入设置
+                logFile = Path.GetTempFileName();
+                FC.Properties.Settings.Default.logFilePath = logFile;
+                FC.Properties.Settings.Default.Save();
+            }
+            return logFile;
+        }
+
+        // 以下各段组成问题报告，只用托管调用，不依赖WMI和user32
+        public static String GetSysInfo()
+        {
+            String strRet = "\r\n**************系统信息**************";
+            strRet += "\r\n操作系统：" + Environment.OSVersion + (Environment.Is64BitOperatingSystem ? "_64位" : "_32位");
+            strRet += "\r\n软件版本：" + GetPVer();
+            strRet += "\r\n运行环境：" + Environment.Version;
+            strRet += "\r\n显示器数量：" + Screen.AllScreens.Length;
+            foreach (Screen screen in Screen.AllScreens)
+            {
+                strRet += "\r\n" + screen.DeviceName + "分辩率：" + screen.Bounds.Width + "*" + screen.Bounds.Height;
+            }
+            return strRet + "\r\n";
+        }
+
+        public static String GetProcessInfo()
+        {
+            String strRet = "\r\n**************进程列表**************\r\n";
+            foreach (Process p in Process.GetProcesses())
+            {
+                strRet += p.Id + "：" + p.ProcessName + "\r\n";
+            }
+            return strRet;
+        }
+
+        public static String GetSoftwareList()
+        {
+            String strRet = "\r\n**************软件列表**************\r\n";
+            foreach (var _soft in GetSoftWares())
+            {
+                strRet += _soft.Key + "：" + _soft.Value + "\r\n";
+            }
+            return strRet;
+        }
+
+        public static String getTitleInfo()
+        {
+            String strRet = "\r\n**************运行窗口**************\r\n";
+            foreach (Process p in Process.GetProcesses())
+            {
+                if (p.MainWindowHandle != IntPtr.Zero)
+                {
+                    strRet += p.MainWindowTitle + "[" + p.ProcessName + "]\r\n";
+                }
+            }
+            return strRet;
+        }
+
+        public static String GetIniInfo()
+        {
+            String strRet = "\r\n**************设置信息**************\r\n";
+            foreach (SettingsProperty property in FC.Properties.Settings.Default.Properties)
+            {
+                strRet += property.Name + "：" + FC.Properties.Settings.Default[property.Name] + "\r\n";
+            }
+            return strRet;
+        }
     }
 }
