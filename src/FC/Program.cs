@@ -222,6 +222,7 @@ namespace FC
                 File.WriteAllText(logfileTemp, strInfo, Encoding.UTF8);
 
                 string res = HttpUpload.uploadFile(logfileTemp, "FC",0);
+                File.Delete(logfileTemp);
                 // The upload reply is "OK" alone or "OK" followed by a version, so "OK1.2" shows
                 // "1.2" as the mini version; any reply not starting with "OK" counts as a failed
                 // upload.
@@ -261,6 +262,7 @@ namespace FC
                     MessageBox.Show(infoStr.info_6);
                 }
             }
+            frm.Dispose();
 
             // A failed upload falls through these checks with result still Yes, so the handler
             // returns and the process is left running.

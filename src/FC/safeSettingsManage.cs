@@ -123,7 +123,11 @@ namespace FC
             }
             finally
             {
-                settingsLock.ExitWriteLock();
+                // catch 已释放写锁
+                if (settingsLock.IsWriteLockHeld)
+                {
+                    settingsLock.ExitWriteLock();
+                }
             }
         }
 

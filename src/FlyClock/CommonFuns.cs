@@ -59,6 +59,7 @@ namespace FlyClock
                 // either the server's status description or the exception message. Null is only
                 // possible if the response itself has none.
                 ret = e.Message; 
+                e.Response?.Close();
             }
             finally 
             { 
@@ -188,14 +189,10 @@ namespace FlyClock
 
             strRet += "\r\n*******************************";
             strRet += "\r\n运行窗口：\r\n";
-            // Walks the top-level windows as siblings of the desktop's first child. The handle
-            // advances before it is read, so the first child itself is never listed. The last pass
-            // calls the Win32 functions with a zero handle.
+            // Walks the top-level windows: the desktop's first child, then its siblings.
             IntPtr hShellWindow = NativeWIN32.GetWindow(NativeWIN32.GetDesktopWindow(), NativeWIN32.GetWindowCmd.GW_CHILD);
             while (hShellWindow != IntPtr.Zero)
             {
-                hShellWindow = NativeWIN32.GetWindow(hShellWindow,
-                     NativeWIN32.GetWindowCmd.GW_HWNDNEXT);
                 StringBuilder sb = new StringBuilder(512);
                 uint threadid = 0;
 
@@ -215,6 +212,8 @@ namespace FlyClock
                     String strPos = "[" + p.ProcessName + ",(" + rect.left + "," + rect.top + "," + rect.right + "," + rect.bottom + ")]";
                     strRet = strRet + sb + strPos + "\r\n";
                 }
+                hShellWindow = NativeWIN32.GetWindow(hShellWindow,
+                     NativeWIN32.GetWindowCmd.GW_HWNDNEXT);
             }
 
             strRet += "\r\n*******************************";

@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.IO;
 using System.Drawing;
 using FC;
 using Xunit;
@@ -36,5 +38,19 @@ public class SettingsTests
 
         safeSettingsManage.tipSecond = "60";
         Assert.Equal("60", safeSettingsManage.tipSecond);
+    }
+
+    [Fact]
+    public void A_failed_SetSetting_whose_settings_file_cannot_be_read_throws_its_own_error()
+    {
+        // Mono 按调用的程序集命名这个文件，SetSetting 在 FC 里调用
+        string userConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath.Replace("FC.Tests_", "FC_");
+        Directory.CreateDirectory(Path.GetDirectoryName(userConfig));
+        using (File.Open(userConfig, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+        {
+            // 保存失败后读设置文件又失败：调用方应看到读文件的错误
+            Assert.ThrowsAny<IOException>(() => safeSettingsManage.SetSetting("TotalSeconds", 5));
+        }
+        File.Delete(userConfig);
     }
 }
