@@ -98,20 +98,20 @@ namespace FC
                 StringBuilder sb = new StringBuilder();
                 // PerUserRoamingAndLocal resolves to the per-user file that Save writes to, so
                 // this is the file the failure concerns.
-                string czxmzl_filename = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
-                FileInfo fi = new FileInfo(czxmzl_filename);
+                string userConfigFile = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
+                FileInfo fi = new FileInfo(userConfigFile);
                 sb.AppendLine(fi.FullName);
                 // The file may not exist yet if the first save failed before creating it. In that
                 // case only its path is logged.
-                if (File.Exists(czxmzl_filename))
+                if (File.Exists(userConfigFile))
                 {
                     sb.AppendLine(fi.Attributes.ToString());
                     // The file contents are read into the log before the delete, because after
                     // deletion they cannot be recovered.
-                    sb.AppendLine(File.ReadAllText(czxmzl_filename));
+                    sb.AppendLine(File.ReadAllText(userConfigFile));
                     // With the user file gone, the next start loads the default values compiled
                     // into Settings.
-                    File.Delete(czxmzl_filename);
+                    File.Delete(userConfigFile);
                 }
                 // The new value is formatted with its ToString, so for a Color or Font the log
                 // shows that type's text form.

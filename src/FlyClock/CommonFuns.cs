@@ -90,16 +90,16 @@ namespace FlyClock
                 // answers.
                 req.AllowAutoRedirect = false;
                 HttpWebResponse res = (HttpWebResponse)req.GetResponse(); //接收数据
-                DateTime retDatetTime;
-                string retDatetime;
-                retDatetime = res.GetResponseHeader("date"); //获取百度返回的日期时间（格林尼治时间）
+                DateTime gmtTime;
+                string dateHeader;
+                dateHeader = res.GetResponseHeader("date"); //获取百度返回的日期时间（格林尼治时间）
 
                 res.Close();
                 // "r" is the RFC 1123 pattern, for example "Sun, 06 Nov 1994 08:49:37 GMT". If
                 // parsing fails, the result is DateTime.MinValue plus eight hours rather than the
                 // fallback below.
-                GMTStrParse(retDatetime, out retDatetTime);
-                DateTime dt = retDatetTime;
+                GMTStrParse(dateHeader, out gmtTime);
+                DateTime dt = gmtTime;
                 // The header is in GMT and the result is shifted by UTC+8. The returned DateTime
                 // keeps Kind Unspecified.
                 return dt.AddHours(8);//格林尼治时间+8小时=北京时间
@@ -141,11 +141,11 @@ namespace FlyClock
             String strId = "";
             using (var searcher = new ManagementObjectSearcher("select * from Win32_ComputerSystemProduct"))
             {
-                foreach (ManagementObject share in searcher.Get())
+                foreach (ManagementObject product in searcher.Get())
                 {
                     // If several products are returned, the last one's UUID wins. If there are
                     // none, the result is an empty string.
-                    strId = share["UUID"].ToString();
+                    strId = product["UUID"].ToString();
                 }
             }
             return strId;
@@ -190,29 +190,28 @@ namespace FlyClock
             strRet += "\r\n*******************************";
             strRet += "\r\n运行窗口：\r\n";
             // Walks the top-level windows: the desktop's first child, then its siblings.
-            IntPtr hShellWindow = NativeWIN32.GetWindow(NativeWIN32.GetDesktopWindow(), NativeWIN32.GetWindowCmd.GW_CHILD);
-            while (hShellWindow != IntPtr.Zero)
+            IntPtr hWindow = NativeWIN32.GetWindow(NativeWIN32.GetDesktopWindow(), NativeWIN32.GetWindowCmd.GW_CHILD);
+            while (hWindow != IntPtr.Zero)
             {
                 StringBuilder sb = new StringBuilder(512);
-                uint threadid = 0;
+                uint processId = 0;
 
 
                 // Only visible windows with a non-empty title are listed. The title is capped at
                 // the 512-character buffer.
-                if (NativeWIN32.GetWindowText(hShellWindow, sb, sb.Capacity) > 0 &&
-                     NativeWIN32.IsWindowVisible(hShellWindow))
+                if (NativeWIN32.GetWindowText(hWindow, sb, sb.Capacity) > 0 &&
+                     NativeWIN32.IsWindowVisible(hWindow))
                 {
-                    // The value returned into this variable is a process ID, not a thread ID,
-                    // which is why it is handed to GetProcessById. That call throws if the process
-                    // has exited since the window was enumerated.
-                    NativeWIN32.GetWindowThreadProcessId(hShellWindow, ref threadid);
-                    Process p = Process.GetProcessById((int)threadid);
+                    // GetProcessById throws if the process has exited since the window was
+                    // enumerated.
+                    NativeWIN32.GetWindowThreadProcessId(hWindow, ref processId);
+                    Process p = Process.GetProcessById((int)processId);
                     RECT rect = new RECT();
-                    NativeWIN32.GetWindowRect(hShellWindow, ref rect);
+                    NativeWIN32.GetWindowRect(hWindow, ref rect);
                     String strPos = "[" + p.ProcessName + ",(" + rect.left + "," + rect.top + "," + rect.right + "," + rect.bottom + ")]";
                     strRet = strRet + sb + strPos + "\r\n";
                 }
-                hShellWindow = NativeWIN32.GetWindow(hShellWindow,
+                hWindow = NativeWIN32.GetWindow(hWindow,
                      NativeWIN32.GetWindowCmd.GW_HWNDNEXT);
             }
 
@@ -306,7 +305,7 @@ namespace FlyClock
 
         public static String getNetVersion()
         {
-            string range = "";
+            string netVersion = "";
             const string subkey = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full\";
             // Reads the 32-bit registry view explicitly, so the same key is used whether the
             // process runs as 32-bit or 64-bit.
@@ -316,11 +315,11 @@ namespace FlyClock
                 {
                     // The cast assumes Release is stored as a DWORD. Any other value type throws
                     // InvalidCastException.
-                    range = CheckFor45PlusVersion((int)ndpKey.GetValue("Release"));
+                    netVersion = CheckFor45PlusVersion((int)ndpKey.GetValue("Release"));
                 }
             }
 
-            return range;
+            return netVersion;
         }
 
         // Checking the version using >= will enable forward compatibility, 
@@ -392,14 +391,14 @@ namespace FlyClock
 
         public static String GenerateMD5(string txt)
         {
-            using (MD5 mi = MD5.Create())
+            using (MD5 md5 = MD5.Create())
             {
 
                 // Encoding.Default is the machine's ANSI code page, so the same non-ASCII text can
                 // hash differently on differently configured machines.
                 byte[] buffer = System.Text.Encoding.Default.GetBytes(txt);
                 //开始加密
-                byte[] newBuffer = mi.ComputeHash(buffer);
+                byte[] newBuffer = md5.ComputeHash(buffer);
                 //创建一个字符串缓冲区，初始容量16
                 StringBuilder sb = new StringBuilder();
                 for (int offset = 0; offset < newBuffer.Length; offset++)

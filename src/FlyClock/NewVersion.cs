@@ -16,7 +16,7 @@ namespace FlyClock
         public string downloadURL = "";
         public bool CheckNewVersion()
         {
-            string ProjectPath = CommonFuns.getFCAvailableURL() + "/update.php";
+            string updateURL = CommonFuns.getFCAvailableURL() + "/update.php";
             // This setting is also process-wide, so it applies to every later request the
             // application makes.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
@@ -24,7 +24,7 @@ namespace FlyClock
             // policy errors, and it replaces any callback set elsewhere.
             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback((sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; });
 
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(ProjectPath);
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(updateURL);
             HttpWebResponse rsp = null;
             try
             {
