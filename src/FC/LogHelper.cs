@@ -72,7 +72,7 @@ namespace FC
                     // The file is deleted after the upload returns.
                     string tmplog = Path.GetTempFileName();
                     File.WriteAllText(tmplog, sendInfostr, Encoding.UTF8);
-                    var ret = HttpUpload.uploadFile(tmplog, "FC", 2);
+                    HttpUpload.uploadFile(tmplog, "FC", 2);
                     File.Delete(tmplog);
                 }
                 catch (Exception e)
@@ -105,7 +105,7 @@ namespace FC
                         string sendInfostr = CommonFuns.GetSysInfo() + "\r\n************运行信息*******************\r\n" + sb.ToString();
                         string tmplog = Path.GetTempFileName();
                         File.WriteAllText(tmplog, sendInfostr, Encoding.UTF8);
-                        var ret = HttpUpload.uploadFile(tmplog, "FC", 2);
+                        HttpUpload.uploadFile(tmplog, "FC", 2);
                         File.Delete(tmplog);
                     }
                     catch (Exception e)
@@ -135,7 +135,6 @@ namespace FC
 
         public static string getAndDealLogInfo()
         {
-            string logInfo = "";
             try
             {
                 mutex.WaitOne();
@@ -182,8 +181,7 @@ namespace FC
                         }
                     }
                 }
-                logInfo = File.ReadAllText(Properties.Settings.Default.logFilePath, Encoding.UTF8);
-                return logInfo;
+                return File.ReadAllText(Properties.Settings.Default.logFilePath, Encoding.UTF8);
             }
 
             finally

@@ -121,8 +121,7 @@ namespace FC
                 
                 Application.EnableVisualStyles();   // 启用新版样式
                 Application.SetCompatibleTextRenderingDefault(false);   // 对新样式文本呈现支持
-                FlyClockForm withMoveObj = new FlyClockForm();
-                Application.Run(withMoveObj);
+                Application.Run(new FlyClockForm());
 
                 // Reached only when the message loop ends normally; an exception skips it and goes
                 // to the catch below.
@@ -202,8 +201,7 @@ namespace FC
             if (result == DialogResult.Yes)
             {
                 // 用户确认
-                string strInfo = "";
-                strInfo = "*************基本信息******************\r\n";
+                string strInfo = "*************基本信息******************\r\n";
                 strInfo += "\r\n问题描述：" + frm.textBox1.Text;
                 strInfo += "\r\n联系方式：" + frm.textBox2.Text;
                 strInfo += "\r\n";
@@ -213,8 +211,7 @@ namespace FC
                 strInfo += CommonFuns.getTitleInfo();
                 strInfo += CommonFuns.GetIniInfo();
                 strInfo += "\r\n**************运行记录**************\r\n";
-                string strLogInfo = LogHelper.getAndDealLogInfo();               
-                strInfo += strLogInfo;
+                strInfo += LogHelper.getAndDealLogInfo();
 
                 // GetTempFileName creates an empty file and returns its path, which the report
                 // then overwrites in UTF-8.

@@ -43,7 +43,7 @@ namespace FlyClock
             // This replaces the process-wide protocol setting with TLS 1.2 only, which affects
             // every later request in the app.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            var request = (HttpWebRequest)WebRequest.Create(strUrl);
+            var request = WebRequest.Create(strUrl);
 
             HttpWebResponse response = null;
 
@@ -99,10 +99,9 @@ namespace FlyClock
                 // parsing fails, the result is DateTime.MinValue plus eight hours rather than the
                 // fallback below.
                 GMTStrParse(dateHeader, out gmtTime);
-                DateTime dt = gmtTime;
                 // The header is in GMT and the result is shifted by UTC+8. The returned DateTime
                 // keeps Kind Unspecified.
-                return dt.AddHours(8);//格林尼治时间+8小时=北京时间
+                return gmtTime.AddHours(8);//格林尼治时间+8小时=北京时间
             }
             catch (Exception)
             {
@@ -284,7 +283,7 @@ namespace FlyClock
                     return -2;
                 Version v1 = new Version(new_version);
                 Version v2 = new Version(old_version);
-                return (v1.CompareTo(v2));
+                return v1.CompareTo(v2);
             }
             catch (Exception ex)
             {

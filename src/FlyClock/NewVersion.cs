@@ -24,7 +24,7 @@ namespace FlyClock
             // policy errors, and it replaces any callback set elsewhere.
             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback((sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; });
 
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(updateURL);
+            WebRequest req = WebRequest.Create(updateURL);
             HttpWebResponse rsp = null;
             try
             {
