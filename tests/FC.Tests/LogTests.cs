@@ -18,9 +18,10 @@ public class LogTests
 
         LogHelper.LogInfo("hello log", false);
 
-        for (int i = 0; i < 50 && !File.ReadAllText(log).Contains("【LOG信息】:hello log"); i++)
+        // 经日志锁读取：不加锁的读会与写入争用文件，让写入失败
+        for (int i = 0; i < 50 && !LogHelper.getAndDealLogInfo().Contains("【LOG信息】:hello log"); i++)
             Thread.Sleep(100);
-        Assert.Contains("【LOG信息】:hello log", File.ReadAllText(log));
+        Assert.Contains("【LOG信息】:hello log", LogHelper.getAndDealLogInfo());
     }
 
     [Fact]
